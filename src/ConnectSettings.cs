@@ -29,11 +29,10 @@ namespace InfinityStat
             "FB_database_INFINITYUSERS",
             "FB_login",
             "FB_password"};
-            // After the message, Exit(0) ends the process with a success exit code.
             foreach(string s in h) if(!setting.Keys.Contains(s)) 
             {
                 MessageBox.Show("Ошибка конфигурационного файла");
-                System.Environment.Exit(0);
+                System.Environment.Exit(1);
             }
 
         }

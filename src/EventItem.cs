@@ -5,7 +5,7 @@ namespace InfinityStat
     /// <summary>
     /// One interval running from begin to end.
     /// </summary>
-    class EventItem
+    public class EventItem
     {
         public DateTime begin;
         public DateTime end;

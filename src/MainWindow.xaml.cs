@@ -14,7 +14,6 @@ using System.Text.RegularExpressions;
 
 using FirebirdSql.Data.FirebirdClient;
 using MySql.Data.MySqlClient;
-using Microsoft.Windows.Controls;
 
 namespace InfinityStat
 {
@@ -189,8 +188,8 @@ namespace InfinityStat
         }
 
         /// <summary>
-        /// Tables left unchecked get a height of 0. Nothing here restores that height on later
-        /// runs.
+        /// Tables left unchecked get a height of 0, and checked ones get their automatic height
+        /// back.
         /// </summary>
         public void Calculate(DateTime begin, DateTime end, HashSet<Users> u, ProjectList pl, bool inPlace, bool away, bool speak, bool load)
         {
@@ -202,10 +201,10 @@ namespace InfinityStat
             // RunWorkerAsync throws while the worker is busy, and the generate button stays
             // disabled until completion for that reason.
             backgroundWorker.RunWorkerAsync(bkwa);
-            if (!inPlace) box1.Height = 0;
-            if (!away) box2.Height = 0;
-            if (!speak) box3.Height = 0;
-            if (!load) box4.Height = 0;
+            box1.Height = inPlace ? double.NaN : 0;
+            box2.Height = away ? double.NaN : 0;
+            box3.Height = speak ? double.NaN : 0;
+            box4.Height = load ? double.NaN : 0;
             
             loadingMessage.Visibility = System.Windows.Visibility.Visible;
             generate.IsEnabled = false;
@@ -306,9 +305,9 @@ namespace InfinityStat
         /// <summary>
         /// Only committed edits set the changed flag; cancelled edits leave it alone.
         /// </summary>
-        private void projectsGrid_CellEditEnding(object sender, Microsoft.Windows.Controls.DataGridCellEditEndingEventArgs e)
+        private void projectsGrid_CellEditEnding(object sender, System.Windows.Controls.DataGridCellEditEndingEventArgs e)
         {
-            if (e.EditAction == Microsoft.Windows.Controls.DataGridEditAction.Commit)
+            if (e.EditAction == System.Windows.Controls.DataGridEditAction.Commit)
             {
                 Project pr = e.Row.Item as Project;
                 pr.changed = true;
@@ -318,7 +317,7 @@ namespace InfinityStat
         private void projectsGrid_CurrentCellChanged(object sender, EventArgs e)
         {
         }
-        private void grid4_SelectedCellsChanged(object sender, Microsoft.Windows.Controls.SelectedCellsChangedEventArgs e)
+        private void grid4_SelectedCellsChanged(object sender, System.Windows.Controls.SelectedCellsChangedEventArgs e)
         {
         }
         /// <summary>

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace InfinityStat
+{
+    public partial class App : Application
+    {
+    }
+}
