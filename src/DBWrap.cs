@@ -71,25 +71,23 @@ namespace InfinityStat
             }
         }
 
-        public List<CheckBox> GetGroups()
+        /// <summary>
+        /// One checkbox a row of INFINITYUSERS, Content its name, Tag the object made from its id
+        /// and name.
+        /// </summary>
+        List<CheckBox> GetCheckBoxes(string sql, Func<int, string, object> tag)
         {
             List<CheckBox> chks = new List<CheckBox>();
-            FbRead(fbUsers, "SELECT ID, NAME FROM USERGROUPS ORDER BY NAME", r =>
-            {
-                Group g = new Group(r.GetInt32(0), r.GetString(1));
-                chks.Add(new CheckBox { Content = g.name, Tag = g });
-            });
+            FbRead(fbUsers, sql, r => chks.Add(new CheckBox { Content = r.GetString(1), Tag = tag(r.GetInt32(0), r.GetString(1)) }));
             return chks;
+        }
+        public List<CheckBox> GetGroups()
+        {
+            return GetCheckBoxes("SELECT ID, NAME FROM USERGROUPS ORDER BY NAME", (id, name) => new Group(id, name));
         }
         public List<CheckBox> GetUsers()
         {
-            List<CheckBox> chks = new List<CheckBox>();
-            FbRead(fbUsers, "SELECT ID, NAME FROM USERS ORDER BY NAME", r =>
-            {
-                Users u = new Users(r.GetInt32(0), r.GetString(1));
-                chks.Add(new CheckBox { Content = u.name, Tag = u });
-            });
-            return chks;
+            return GetCheckBoxes("SELECT ID, NAME FROM USERS ORDER BY NAME", (id, name) => new Users(id, name));
         }
         public List<Users> GetUsersInGroup(Group g)
         {
@@ -124,15 +122,19 @@ namespace InfinityStat
             MySqlExecute("DELETE FROM projects WHERE id = @id", p);
         }
 
+        EventList GetEventList(string sql, params object[] values)
+        {
+            EventList el = new EventList();
+            FbRead(fbData, sql, r => el.list.Add(new EventItem(r.GetDateTime(0), r.GetDateTime(1))), values);
+            return el;
+        }
         /// <summary>
         /// The operator's intervals in the given status that overlap [begin, end).
         /// </summary>
         public EventList GetEventListStatus(DateTime begin, DateTime end, int userId, int status)
         {
-            EventList el = new EventList();
-            FbRead(fbData, "SELECT DT_BEGIN, DT_END FROM USERSTATUS WHERE ID_USER = @p0 AND STATUS = @p1 AND DT_BEGIN < @p2 AND DT_END > @p3",
-                r => el.list.Add(new EventItem(r.GetDateTime(0), r.GetDateTime(1))), userId, status, end, begin);
-            return el;
+            return GetEventList("SELECT DT_BEGIN, DT_END FROM USERSTATUS WHERE ID_USER = @p0 AND STATUS = @p1 AND DT_BEGIN < @p2 AND DT_END > @p3",
+                userId, status, end, begin);
         }
         /// <summary>
         /// The operator's talk intervals on incoming calls that overlap [begin, end), of the
@@ -140,17 +142,15 @@ namespace InfinityStat
         /// </summary>
         public EventList GetEventListSpeakIn(DateTime begin, DateTime end, int userId, ProjectList pl)
         {
-            EventList el = new EventList();
             List<object> values = new List<object> { userId, end, begin };
             string sql = "SELECT SPEAK_BEGIN, SPEAK_END FROM CALLS WHERE ID_USER = @p0 AND INCOMING = 1 AND SPEAK_BEGIN < @p1 AND SPEAK_END > @p2";
             if (pl != null)
             {
-                if (pl.list.Count == 0) return el;
+                if (pl.list.Count == 0) return new EventList();
                 values.AddRange(pl.list.Select(p => (object)p.Name));
                 sql += " AND PROJECT IN (" + string.Join(", ", Enumerable.Range(3, pl.list.Count).Select(i => "@p" + i)) + ")";
             }
-            FbRead(fbData, sql, r => el.list.Add(new EventItem(r.GetDateTime(0), r.GetDateTime(1))), values.ToArray());
-            return el;
+            return GetEventList(sql, values.ToArray());
         }
     }
 }

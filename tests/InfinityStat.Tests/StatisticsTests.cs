@@ -71,8 +71,10 @@ namespace InfinityStat.Tests
             LoadOperators lp = Calc(pl);
 
             foreach (List<StatResult> rows in new[] { lp.InPlaceResult, lp.AwayResult, lp.SpeakResult, lp.LoadResult })
+            {
                 Assert.Equal(new[] { "Анна", "Борис", "Сумма" }, rows.Select(r => r.Operator).OrderBy(n => n));
-            Assert.Equal("Сумма", lp.LoadResult.Last().Operator);
+                Assert.Equal("Сумма", rows.Last().Operator);
+            }
 
             Assert.Equal(90, Row(lp.InPlaceResult, "Анна").Hour9);
             Assert.Equal(30, Row(lp.InPlaceResult, "Анна").Hour10);
