@@ -1,7 +1,7 @@
 #!/bin/bash
 # Installs and starts MariaDB and Firebird on this machine, then makes the empty databases and the
 # logins that src/App.config names: the projects table of src/projects.sql, and the two Firebird
-# databases of the stand-in schema in stubs/. Run as root; run again, it starts them anew.
+# databases of the stand-in schema in stubs/. Run as root; run again, it makes them empty anew.
 set -e
 cd "$(dirname "$0")"
 setting() { sed -n "s/.*key=\"$1\" value=\"\([^\"]*\)\".*/\1/p" src/App.config; }
