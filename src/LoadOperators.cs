@@ -177,7 +177,7 @@ namespace InfinityStat
             totalSpeak.CalcItogo();
             totalLoad.CalcItogo();
             for (int h = 0; h < 24; h++) if (Math.Abs(totalInPlace.hours[h]) > 0.001) totalLoad.hours[h] = Math.Round((totalLoad.hours[h] / totalInPlace.hours[h]) * 100);
-            totalLoad.Itogo = Math.Round((totalLoad.Itogo / totalInPlace.Itogo) * 100);
+            if (Math.Abs(totalInPlace.Itogo) > 0.001) totalLoad.Itogo = Math.Round((totalLoad.Itogo / totalInPlace.Itogo) * 100);
 
             // The total row is appended even when no operator qualified.
             InPlaceResult.Add(totalInPlace);

@@ -218,14 +218,19 @@ namespace InfinityStat
 
         /// <summary>
         /// BackgroundWorker raises this on the thread that started it, so the controls can be
-        /// touched directly. The grids are rebound to the lists created by this run.
+        /// touched directly. The grids are rebound to the lists created by this run, unless it
+        /// failed: then the error is shown and the grids keep the last finished run.
         /// </summary>
         public void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            grid1.ItemsSource = lp.InPlaceResult;
-            grid2.ItemsSource = lp.AwayResult;
-            grid3.ItemsSource = lp.SpeakResult;
-            grid4.ItemsSource = lp.LoadResult;
+            if (e.Error != null) MessageBox.Show(e.Error.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+            else
+            {
+                grid1.ItemsSource = lp.InPlaceResult;
+                grid2.ItemsSource = lp.AwayResult;
+                grid3.ItemsSource = lp.SpeakResult;
+                grid4.ItemsSource = lp.LoadResult;
+            }
             loadingMessage.Visibility = System.Windows.Visibility.Hidden;
             generate.IsEnabled = true;
         }
