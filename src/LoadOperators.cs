@@ -16,41 +16,7 @@ namespace InfinityStat
         HashSet<Users> u;
         ProjectList pl;
 
-        StatisticsOutput c; // событие 
-
-        /// <summary>
-        /// The custom accessors combine handlers in a compare-and-swap loop, which retries until no
-        /// other thread has replaced c in between.
-        /// </summary>
-        public event StatisticsOutput output
-        {
-            add
-            {
-                StatisticsOutput prevHandler;
-                StatisticsOutput newHandler;
-
-                do
-                {
-                    prevHandler = this.c;
-                    newHandler = (StatisticsOutput)Delegate.Combine(prevHandler, value);
-                }
-                while (System.Threading.Interlocked.CompareExchange<StatisticsOutput>(ref this.c, newHandler, prevHandler) !=
-                    prevHandler);
-            }
-            remove
-            {
-                StatisticsOutput prevHandler;
-                StatisticsOutput newHandler;
-
-                do
-                {
-                    prevHandler = this.c;
-                    newHandler = (StatisticsOutput)Delegate.Remove(prevHandler, value);
-                }
-                while (System.Threading.Interlocked.CompareExchange<StatisticsOutput>(ref this.c, newHandler, prevHandler) !=
-                    prevHandler);
-            }
-        }
+        public event StatisticsOutput output;
 
         public delegate void StatisticsOutput();
 
@@ -74,8 +40,6 @@ namespace InfinityStat
         }
         void Calc()
         {
-            this.begin = this.begin;
-            this.end = this.end;
             // This counts whole days between begin and end. The caller passes end as the day after
             // the last chosen date, so a single chosen day gives 1.
             int days = (int)(end - begin).TotalDays;
