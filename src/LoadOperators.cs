@@ -66,15 +66,14 @@ namespace InfinityStat
                 StatResult sr3 = new StatResult();
                 StatResult sr4 = new StatResult();
 
-                EventList inplace = db.GetEventListSpeakIn(begin, end, uu.id, pl);
+                EventList speak = db.GetEventListSpeakIn(begin, end, uu.id, pl);
 
                 EventList inphone = db.GetEventListStatus(begin, end, uu.id, 1);
                 EventList awayphone = db.GetEventListStatus(begin, end, uu.id, 2);
-                // Absence is the union of the status 1 and status 2 intervals.
-                EventList away = inphone.Or(awayphone);
-                EventList speak = awayphone;
+                // Presence is the union of the status 1 and status 2 intervals.
+                EventList inPlace = inphone.Or(awayphone);
 
-                EventList load = speak.Or(inplace);
+                EventList load = awayphone.Or(speak);
 
                 sr1.Operator = uu.name;
                 sr2.Operator = uu.name;
@@ -93,9 +92,9 @@ namespace InfinityStat
                 {
                     for (int h = 0; h < 24; h++)
                     {                        
-                        sr1.hours[h] += away.Sum(start, fin);
-                        sr2.hours[h] += speak.Sum(start, fin);
-                        sr3.hours[h] += inplace.Sum(start, fin);
+                        sr1.hours[h] += inPlace.Sum(start, fin);
+                        sr2.hours[h] += awayphone.Sum(start, fin);
+                        sr3.hours[h] += speak.Sum(start, fin);
                         // This value is overwritten each day, so it keeps the last one: the
                         // running sr1 total divided by 60 times days. With days = 2 that divisor
                         // is 120.
