@@ -21,7 +21,7 @@ namespace InfinityStat
                 setting.Add(key, value);
             }
 
-            string[] h = new string[]{"MySQL_server",
+            string[] keys = new string[]{"MySQL_server",
             "MySQL_database",
             "MySQL_login",
             "MySQL_password",
@@ -29,7 +29,7 @@ namespace InfinityStat
             "FB_database_INFINITYUSERS",
             "FB_login",
             "FB_password"};
-            foreach(string s in h) if(!setting.Keys.Contains(s)) 
+            foreach(string s in keys) if(!setting.Keys.Contains(s)) 
             {
                 MessageBox.Show("Ошибка конфигурационного файла");
                 System.Environment.Exit(1);
